@@ -85,7 +85,7 @@ namespace Solvirix
             if (title)
             {
                 if (videoPlayer.State != MediaState.Stopped)
-                    introVideoTexture = videoPlayer.GetTexture();
+                    titleVideoTexture = videoPlayer.GetTexture();
 
                 float realHeight = 1080 * screenScale;
                 float yBuffer = screenHeight - realHeight;
@@ -213,6 +213,8 @@ namespace Solvirix
                     // step is active.
                     if (paused != 0)
                         DrawPause();
+                    if (menuToLoad)
+                        DrawMenuToLoad(delta);
                 }
                 else if (!title)
                 {
@@ -791,6 +793,17 @@ namespace Solvirix
 
         private void InitalizeKinect()
         {
+            try
+            {
+                nui = new Runtime();
+                nui.Initialize(RuntimeOptions.UseDepthAndPlayerIndex | RuntimeOptions.UseSkeletalTracking);
+                nui.DepthFrameReady += nui_DepthFrameReady;
+                nui.SkeletonFrameReady += nui_SkeletonFrameReady;
+            }
+            catch (InvalidOperationException)
+            {
+                noKinect = true;
+            }
         }
         #endregion
 

@@ -983,5 +983,228 @@ namespace Solvirix
                 bots[0].Color = Color.OrangeRed;
           }
         }
+
+        /// <summary>
+        /// Each player's skeleton becomes the newest data the sensor has for that tracking ID.
+        /// </summary>
+        private void UpdatePlayers()
+        {
+            Dictionary<int, SkeletonData> current = skeletons;
+            foreach ( Player p in players.Values ){
+                if ( current.ContainsKey( p.TrackingID ) )
+                    p.Skeleton = current[ p.TrackingID ];
+            }
+        }
+
+        /// <summary>
+        /// Players follow the tracked skeletons: a player whose skeleton is gone is removed, and a new
+        /// skeleton takes the lowest free player number while fewer than two players exist.
+        /// </summary>
+        private void UpdatePlayerList()
+        {
+            if ( !initialized )
+                return;
+
+            Dictionary<int, SkeletonData> current = skeletons;
+            foreach ( int id in players.Keys.ToList() ){
+                if ( !current.ContainsKey( id ) )
+                    players.Remove( id );
+            }
+
+            foreach ( SkeletonData data in current.Values ){
+                if ( players.ContainsKey( data.TrackingID ) || players.Count >= 2 )
+                    continue;
+
+                int number = 1;
+                foreach ( Player p in players.Values ){
+                    if ( p.PlayerNumber == 1 )
+                        number = 2;
+                }
+
+                Player player = new Player( data.TrackingID, true );
+                player.PlayerNumber = number;
+                player.Skeleton = data;
+                player.Specifics = new PlayerSpecifics( number );
+                player.Specifics.PauseTimer = gameStart;
+                players.Add( data.TrackingID, player );
+            }
+        }
+
+        /// <summary>
+        /// The pause gesture: the left arm held out sideways, the hand below the shoulder and more than
+        /// 0.3 m beside it. PauseTimer holds when the gesture began, or gameStart while it is not held.
+        /// Held for more than 2 seconds, it pauses the game for that player.
+        /// </summary>
+        private void UpdatePlayerStatus()
+        {
+            bool playing = started && !quit && paused == 0 && roundOver == 0 && gameOver == 0 && !mission;
+            if ( !playing && !( tutorial && paused == 0 ) )
+                return;
+
+            foreach ( Player p in players.Values ){
+                if ( p.Skeleton == null )
+                    continue;
+                JointsCollection pjoints = p.Skeleton.Joints;
+
+                if ( pjoints[ JointID.HandLeft ].Position.Y < pjoints[ JointID.ShoulderLeft ].Position.Y &&
+                     Math.Abs( pjoints[ JointID.HandLeft ].Position.X - pjoints[ JointID.ShoulderLeft ].Position.X ) > 0.3f ){
+                    if ( p.Specifics.PauseTimer == gameStart )
+                        p.Specifics.PauseTimer = DateTime.Now;
+                    else if ( DateTime.Now.Subtract( p.Specifics.PauseTimer ).TotalSeconds > 2 ){
+                        paused = p.PlayerNumber;
+                        gamePause = p.Specifics.PauseTimer;
+                        loadToPause = true;
+                        loadToPauseIndex = 25;
+                        resetGesture = true;
+                        playersDetected = DateTime.MinValue;
+                        foreach ( Player other in players.Values )
+                            other.Specifics.PauseTimer = gameStart;
+                        return;
+                    }
+                }
+                else
+                    p.Specifics.PauseTimer = gameStart;
+            }
+        }
+
+        /// <summary>
+        /// A bot whose player is tracked turns to that player's right forearm and moves forward, slowed
+        /// for 3 seconds after a penalty, and stays inside the screen.
+        /// </summary>
+        private void UpdateBots()
+        {
+            foreach ( Bot b in bots ){
+                foreach ( Player p in players.Values ){
+                    if ( p.PlayerNumber != b.PlayerNumber || p.Skeleton == null )
+                        continue;
+
+                    b.Angle = RightForearmAngle( p.Skeleton.Joints );
+                    Vector2 direction = Vector2.Transform( UP, Matrix.CreateRotationZ( b.Angle ) );
+
+                    if ( b.ReduceSpeedTimer != gameStart && DateTime.Now.Subtract( b.ReduceSpeedTimer ).TotalSeconds < 3 )
+                        b.Speed = PENALTY_BOT_SPEED;
+                    else{
+                        b.Speed = BOT_SPEED;
+                        b.ReduceSpeedTimer = gameStart;
+                    }
+
+                    b.position += direction * b.Speed;
+                    b.position.X = MathHelper.Clamp( b.position.X, b.Offset, screenWidth - b.Offset );
+                    b.position.Y = MathHelper.Clamp( b.position.Y, b.Offset, screenHeight - b.Offset );
+                }
+                b.Bounds = new Rectangle((int)(b.position.X - b.BoundSize),
+                                        (int)(b.position.Y - b.BoundSize),
+                                        (int)(b.BoundSize * 2), (int)(b.BoundSize * 2));
+            }
+        }
+
+        private void UpdateParticles()
+        {
+            foreach ( Particle p in particles ){
+                p.position += p.direction * p.Speed;
+                float bounds = p.Type == ParticleID.Electron ? ELECTRON_BOUNDS : PARTICLE_BOUNDS;
+                p.Bounds = new Rectangle((int)(p.position.X - bounds), (int)(p.position.Y - bounds),
+                                        (int)(bounds * 2), (int)(bounds * 2));
+            }
+        }
+
+        /// <summary>
+        /// Removes the particles that have left the screen. In a game, new particles of a random kind
+        /// enter from a random edge, heading into the screen, until there are PARTICLE_LIMIT of them.
+        /// </summary>
+        private void UpdateParticleList()
+        {
+            particles.RemoveAll( p => p.position.X < -PARTICLE_BOUNDS || p.position.X > screenWidth + PARTICLE_BOUNDS ||
+                                      p.position.Y < -PARTICLE_BOUNDS || p.position.Y > screenHeight + PARTICLE_BOUNDS );
+            if ( tutorial )
+                return;
+
+            while ( particles.Count < PARTICLE_LIMIT ){
+                Particle p = new Particle( (ParticleID)generator.Next( 3 ) );
+                // Edges in the order top, right, bottom, left; each heads within 45° of straight in.
+                int edge = generator.Next( 4 );
+                if ( edge == 0 )
+                    p.position = new Vector2( generator.Next( screenWidth ), 0 );
+                else if ( edge == 1 )
+                    p.position = new Vector2( screenWidth, generator.Next( screenHeight ) );
+                else if ( edge == 2 )
+                    p.position = new Vector2( generator.Next( screenWidth ), screenHeight );
+                else
+                    p.position = new Vector2( 0, generator.Next( screenHeight ) );
+                p.Angle = MathHelper.ToRadians( ( 180 + edge * 90 ) % 360 + generator.Next( -45, 46 ) );
+                p.direction = Vector2.Transform( UP, Matrix.CreateRotationZ( p.Angle ) );
+                particles.Add( p );
+            }
+        }
+
+        /// <summary>
+        /// A particle that touches a bot is collected. In a game, one more of a kind than the target
+        /// holds is a penalty that slows the bot, and the first bot to match the target wins the round.
+        /// </summary>
+        private void CheckCollisions()
+        {
+            for ( int i = particles.Count - 1; i >= 0; i-- ){
+                Particle p = particles[i];
+                foreach ( Bot b in bots ){
+                    if ( !p.Bounds.Intersects( b.Bounds ) )
+                        continue;
+                    particles.RemoveAt( i );
+
+                    int held = p.Type == ParticleID.Proton ? b.Protons : p.Type == ParticleID.Neutron ? b.Neutrons : b.Electrons;
+                    int target = p.Type == ParticleID.Proton ? protons : p.Type == ParticleID.Neutron ? neutrons : electrons;
+                    if ( !tutorial && held >= target ){
+                        penaltySound.Play();
+                        b.ReduceSpeedTimer = DateTime.Now;
+                    }
+                    else if ( p.Type == ParticleID.Proton ){
+                        b.Protons++;
+                        protonSound.Play();
+                    }
+                    else if ( p.Type == ParticleID.Neutron ){
+                        b.Neutrons++;
+                        neutronSound.Play();
+                    }
+                    else{
+                        b.Electrons++;
+                        electronSound.Play();
+                    }
+
+                    if ( !tutorial && roundOver == 0 && b.Protons == protons && b.Neutrons == neutrons && b.Electrons == electrons ){
+                        roundOver = b.PlayerNumber;
+                        if ( b.PlayerNumber == 1 )
+                            player1Wins++;
+                        else
+                            player2Wins++;
+                    }
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Keeps both background layers full of slowly drifting particles that wrap around the screen.
+        /// </summary>
+        private void UpdateBackground()
+        {
+            UpdateBackgroundLayer( bParticles1, 0.5f );
+            UpdateBackgroundLayer( bParticles2, 0.3f );
+        }
+
+        private void UpdateBackgroundLayer( List<BackgroundParticle> bParticles, float speed )
+        {
+            while ( bParticles.Count < BACKGROUND_PARTICLES ){
+                BackgroundParticle bgP = new BackgroundParticle();
+                bgP.position = new Vector2( generator.Next( screenWidth ), generator.Next( screenHeight ) );
+                bgP.Angle = MathHelper.ToRadians( generator.Next( 360 ) );
+                bgP.direction = Vector2.Transform( UP, Matrix.CreateRotationZ( bgP.Angle ) );
+                bgP.Speed = speed;
+                bParticles.Add( bgP );
+            }
+            foreach ( BackgroundParticle bgP in bParticles ){
+                bgP.position += bgP.direction * bgP.Speed;
+                bgP.position.X = ( bgP.position.X + screenWidth ) % screenWidth;
+                bgP.position.Y = ( bgP.position.Y + screenHeight ) % screenHeight;
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.IO.Ports;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -6,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Research.Kinect.Nui;
-using System.Windows.Forms;
 
 using SpriteSheetRuntime;
 
@@ -354,6 +354,202 @@ namespace Solvirix
                 spriteBatch.DrawString(largeFont, WrapText(largeFont, atomFacts[protons].Fact3, 850), new Vector2(880 * screenScale, 755 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
         }
 
+
+        /*
+         * Pre: timer - time gathered towards the next frame; time - the current game time;
+         *      fps - frames a second; totalFrames - frames in the animation; index - the frame;
+         *      sheet, firstIndex - the sprite sheet and the name of the animation's first frame.
+         * Post: index has stepped on once every 1/fps seconds, wrapping to the first frame.
+         */
+        private void DrawAnimation(ref float timer, float time, int fps, int totalFrames, ref int index, SpriteSheet sheet, string firstIndex)
+        {
+            int first = sheet.GetIndex(firstIndex);
+            timer += time;
+            while (timer >= 1f / fps)
+            {
+                timer -= 1f / fps;
+                index++;
+                if (index >= first + totalFrames)
+                    index = first;
+            }
+        }
+
+        /*
+         * Pre: as above; loop - wrap within 0 to totalFrames - 1; reverse - step down.
+         * Post: index has stepped once every 1/fps seconds. Without loop it stops at totalFrames
+         *       going up and at 0 going down.
+         */
+        private void DrawAnimation(ref float timer, float time, int fps, int totalFrames, ref int index, bool loop, bool reverse)
+        {
+            timer += time;
+            while (timer >= 1f / fps)
+            {
+                timer -= 1f / fps;
+                if (reverse)
+                {
+                    if (index > 0)
+                        index--;
+                    else if (loop)
+                        index = totalFrames - 1;
+                }
+                else if (loop)
+                    index = (index + 1) % totalFrames;
+                else if (index < totalFrames)
+                    index++;
+            }
+        }
+
+        /*
+         * Pre: color - the colour to fade; fade - 0 for none of it, 1 for all of it.
+         * Post: returns the colour with every channel, alpha included, scaled by fade.
+         */
+        private Color DrawFadeColor(Color color, float fade)
+        {
+            return color * fade;
+        }
+
+        /*
+         * Pre: font - the font the text is drawn in; text - words split by spaces;
+         *      maxLineWidth - the widest a line may be, in the font's units.
+         * Post: returns the text with line breaks between words, so that no line is wider.
+         */
+        private string WrapText(SpriteFont font, string text, float maxLineWidth)
+        {
+            StringBuilder wrapped = new StringBuilder();
+            string line = "";
+            foreach (string word in text.Split(' '))
+            {
+                string longer = line.Length == 0 ? word : line + " " + word;
+                if (line.Length > 0 && font.MeasureString(longer).X > maxLineWidth)
+                {
+                    wrapped.Append(line).Append('\n');
+                    line = word;
+                }
+                else
+                    line = longer;
+            }
+            return wrapped.Append(line).ToString();
+        }
+
+        /*
+         * Pre: /
+         * Post: /
+         *
+         * Draws the main menu: the entry the controller points at is lit in the controller's colour.
+         */
+        private void DrawMenu()
+        {
+            //background darkened image
+            spriteBatch.Draw(blackOverlayTexture, new Vector2(0, 0), null, Color.White, 0, new Vector2(0, 0), 1, SpriteEffects.None, 0);
+
+            //actual game content
+            float sizeHeight = 1080 * screenScale;
+            float height = screenHeight - sizeHeight;
+            if (height != 0) height /= 2;
+            spriteBatch.Draw(menuOutlineTexture, new Vector2(0, height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+
+            Texture2D menuPlayer1Texture = menuPlayer1PassiveTexture, menuPlayer2Texture = menuPlayer2PassiveTexture;
+            Color menuPlayer1LightColor = Color.White, menuPlayer2LightColor = Color.White, menuColor = Color.White;
+            Player controller;
+            if (players.TryGetValue(menuController, out controller))
+            {
+                if (controller.PlayerNumber == 1)
+                {
+                    menuPlayer1Texture = menuPlayer1ActiveTexture;
+                    menuPlayer1LightColor = Color.Cyan;
+                    menuColor = Color.Cyan;
+                }
+                else
+                {
+                    menuPlayer2Texture = menuPlayer2ActiveTexture;
+                    menuPlayer2LightColor = Color.OrangeRed;
+                    menuColor = Color.OrangeRed;
+                }
+            }
+            spriteBatch.Draw(menuPlayer1Texture, new Vector2(444 * screenScale, 303 * screenScale + height), null, menuPlayer1LightColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            spriteBatch.Draw(menuPlayer2Texture, new Vector2(1185 * screenScale, 710 * screenScale + height), null, menuPlayer2LightColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+
+            // The buttons sit in the wedges that select them: quick play up, challenge right, exit
+            // down and tutorial left.
+            bool[] selected = { menuQuick, menuChallenge, menuExit, menuTutorial };
+            Texture2D[] buttons = { menuQuickPlayTexture, menuChallengeTexture, menuExitTexture, menuTutorialTexture };
+            Texture2D[] texts = { menuQuickPlayTextTexture, menuChallengeTextTexture, menuExitTextTexture, menuTutorialTextTexture };
+            Vector2[] places = { new Vector2(603, 24), new Vector2(1515, 393), new Vector2(362, 728), new Vector2(24, 275) };
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                Vector2 place = new Vector2(places[i].X * screenScale, places[i].Y * screenScale + height);
+                if (selected[i])
+                {
+                    spriteBatch.Draw(menuMainGlow, place, null, menuColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(buttons[i], place, null, menuColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(texts[i], new Vector2(444 * screenScale, 421 * screenScale + height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                }
+                else
+                {
+                    spriteBatch.Draw(menuSecondGlow, place, null, DrawFadeColor(Color.White, SECOND_GLOW_FADE), 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(buttons[i], place, null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                }
+            }
+        }
+
+        /*
+         * Pre: /
+         * Post: /
+         *
+         * Draws the game over screen: the winner, and the restart or menu choice the winner points at.
+         */
+        private void DrawGameEnd()
+        {
+            //background darkened image
+            spriteBatch.Draw(blackOverlayTexture, new Vector2(0, 0), null, Color.White, 0, new Vector2(0, 0), 1, SpriteEffects.None, 0);
+
+            //actual game content
+            float sizeHeight = 1080 * screenScale;
+            float height = screenHeight - sizeHeight;
+            if (height != 0) height /= 2;
+            spriteBatch.Draw(endOutlineTexture, new Vector2(0, height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+
+            Color winnerColor;
+            if (gameOver == 1)
+            {
+                winnerColor = Color.Cyan;
+                spriteBatch.Draw(endPlayerOneGlowTexture, new Vector2(444 * screenScale, 303 * screenScale + height), null, winnerColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(endPlayerOneTexture, new Vector2(444 * screenScale, 303 * screenScale + height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            }
+            else
+            {
+                winnerColor = Color.OrangeRed;
+                spriteBatch.Draw(endPlayerTwoGlowTexture, new Vector2(1185 * screenScale, 710 * screenScale + height), null, winnerColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(endPlayerTwoTexture, new Vector2(1185 * screenScale, 710 * screenScale + height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            }
+
+            if (resume)
+            {
+                spriteBatch.Draw(endRestartTexture, new Vector2(603 * screenScale, 24 * screenScale + height), null, winnerColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(endRestartTextTexture, new Vector2(444 * screenScale, 421 * screenScale + height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            }
+            else if (quit)
+            {
+                spriteBatch.Draw(endMenuTexture, new Vector2(361 * screenScale, 727 * screenScale + height), null, winnerColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(endMenuTextTexture, new Vector2(444 * screenScale, 423 * screenScale + height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            }
+            else
+            {
+                spriteBatch.Draw(endGameOverTexture, new Vector2(444 * screenScale, 423 * screenScale + height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            }
+        }
+
+        /*
+         * Pre: /
+         * Post: /
+         *
+         * Draws the message that no Kinect sensor was found, centred on the screen.
+         */
+        private void ErrorKinect()
+        {
+            string message = "No Kinect sensor was found.";
+            spriteBatch.DrawString(font, message, new Vector2(screenWidth / 2, screenHeight / 2), Color.White, 0, font.MeasureString(message) / 2, screenScale, SpriteEffects.None, 0);
+        }
         #endregion
     }
 }

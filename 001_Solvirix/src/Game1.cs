@@ -518,6 +518,9 @@ namespace Solvirix
                             UpdatePlayers();
                             Tutorial();
 
+                            if (paused != 0)
+                                Pause();
+
                             // Tutorial stages are gated by counters. Bots move once the accept
                             // stage has passed 2 and the movement stage has not. Particles and
                             // collisions join once the movement stage has passed 2, until the
