@@ -1,11 +1,12 @@
 // Stand-in for the Kinect sensor (Microsoft.Research.Kinect.Nui), which cannot be had here. It is not
-// the Kinect SDK: it replays the joint script named by the KINECT_SCRIPT environment variable and
-// raises skeleton and 320 x 240 depth frames from it about 30 times a second. Only the members that
-// the game calls exist.
+// the Kinect SDK: it replays the joint script named by the KINECT_SCRIPT environment variable (lines
+// appended while it runs included) and raises skeleton and 320 x 240 depth frames from it about 30
+// times a second. Only the members that the game calls exist.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 namespace Microsoft.Research.Kinect.Nui
@@ -94,10 +95,11 @@ namespace Microsoft.Research.Kinect.Nui
             public Vector Position;
         }
 
-        private List<Line> script;
+        private string path;
+        private long read;
+        private List<Line> pending = new List<Line>();
         private readonly Dictionary<int, JointsCollection> tracked = new Dictionary<int, JointsCollection>();
         private readonly List<int> slots = new List<int>();
-        private int next;
         private DateTime start;
         private Timer timer;
 
@@ -106,17 +108,38 @@ namespace Microsoft.Research.Kinect.Nui
         /// </summary>
         public void Initialize(RuntimeOptions options)
         {
-            string path = Environment.GetEnvironmentVariable("KINECT_SCRIPT");
+            path = Environment.GetEnvironmentVariable("KINECT_SCRIPT");
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 throw new InvalidOperationException("No Kinect sensor is connected.");
 
-            script = new List<Line>();
-            foreach (string raw in File.ReadAllLines(path))
+            start = DateTime.Now;
+            ReadScript();
+            timer = new Timer(Tick, null, 0, 33);
+        }
+
+        /// <summary>
+        /// Reads the whole lines added to the script since the last read, so that lines can also be
+        /// appended while the game runs; a line whose time has passed applies at the next frame.
+        /// </summary>
+        private void ReadScript()
+        {
+            string text;
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             {
-                string text = raw.Split('#')[0].Trim();
-                if (text.Length == 0)
+                if (stream.Length == read)
+                    return;
+                stream.Seek(read, SeekOrigin.Begin);
+                text = new StreamReader(stream).ReadToEnd();
+            }
+            text = text.Substring(0, text.LastIndexOf('\n') + 1);
+            read += System.Text.Encoding.UTF8.GetByteCount(text);
+
+            foreach (string raw in text.Split('\n'))
+            {
+                string fields = raw.Split('#')[0].Trim();
+                if (fields.Length == 0)
                     continue;
-                string[] f = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                string[] f = fields.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 Line line = new Line();
                 line.Time = double.Parse(f[0], CultureInfo.InvariantCulture);
                 line.ID = int.Parse(f[1], CultureInfo.InvariantCulture);
@@ -128,12 +151,9 @@ namespace Microsoft.Research.Kinect.Nui
                     line.Position.Y = float.Parse(f[4], CultureInfo.InvariantCulture);
                     line.Position.Z = float.Parse(f[5], CultureInfo.InvariantCulture);
                 }
-                script.Add(line);
+                pending.Add(line);
             }
-            script.Sort((a, b) => a.Time.CompareTo(b.Time));
-
-            start = DateTime.Now;
-            timer = new Timer(Tick, null, 0, 33);
+            pending = pending.OrderBy(l => l.Time).ToList();
         }
 
         public void Uninitialize()
@@ -149,9 +169,13 @@ namespace Microsoft.Research.Kinect.Nui
                 return;
             try
             {
+                ReadScript();
                 double now = DateTime.Now.Subtract(start).TotalSeconds;
-                for (; next < script.Count && script[next].Time <= now; next++)
-                    Apply(script[next]);
+                while (pending.Count > 0 && pending[0].Time <= now)
+                {
+                    Apply(pending[0]);
+                    pending.RemoveAt(0);
+                }
 
                 List<SkeletonData> skeletons = new List<SkeletonData>();
                 foreach (KeyValuePair<int, JointsCollection> pair in tracked)
