@@ -112,11 +112,76 @@ namespace Solvirix.Tests
             return run;
         }
 
+        /// <summary>
+        /// True when no screen transition is running.
+        /// </summary>
+        public bool Settled()
+        {
+            foreach (string flag in new[] { "menuToLoad", "loadToMenu", "loadToCharSel", "loadToPause", "loadToMission", "missionToLoad", "pauseToMenu" })
+                if (Get<bool>(flag))
+                    return false;
+            return true;
+        }
+
+        /// <summary>
+        /// Once the screen has settled, the player points the right forearm and holds the left hand up
+        /// until the choice is taken, then lowers it.
+        /// </summary>
+        public void Choose(int id, double degrees, Func<bool> taken, string what)
+        {
+            Until(Settled, 5, "the screen to settle before " + what);
+            Say(Pose.Point(id, degrees) + Pose.LeftUp(id));
+            Until(taken, 5, what);
+            Say(Pose.LeftDown(id));
+        }
+
+        /// <summary>
+        /// From the main menu, through quick play's character selection (player 1 takes the bot up,
+        /// player 2 the bot left) to the mission screen.
+        /// </summary>
+        public void ToMission()
+        {
+            Choose(Pose.A, 0, () => Get<bool>("started"), "quick play");
+            Choose(Pose.A, 0, () => Get<int>("selectingCharacter") == 2, "player 1's bot");
+            Choose(Pose.B, 270, () => Get<bool>("characterSelected"), "player 2's bot");
+            Until(Settled, 5, "the mission screen");
+        }
+
+        /// <summary>
+        /// The Q key: a quick round at once, with the target set to the given atom.
+        /// </summary>
+        public void QuickRound(int protons, int neutrons, int electrons)
+        {
+            Press(Keys.Q);
+            Set("protons", protons);
+            Set("neutrons", neutrons);
+            Set("electrons", electrons);
+        }
+
+        public Bot Bot(int number)
+        {
+            return Get<Bot[]>("bots")[number - 1];
+        }
+
+        /// <summary>
+        /// Puts a particle of the given kind on the bot; the game collects it on its next frame.
+        /// </summary>
+        public void Feed(int number, ParticleID type)
+        {
+            Particle p = new Particle(type);
+            p.position = Bot(number).position;
+            p.direction = Microsoft.Xna.Framework.Vector2.Zero;
+            Get<List<Particle>>("particles").Add(p);
+        }
+
         public void Dispose()
         {
             Game.Dispose();
-            if (script != null)
-                File.Delete(script);
+            if (script == null)
+                return;
+            ((Microsoft.Research.Kinect.Nui.Runtime)Field("nui").GetValue(Game)).Uninitialize();
+            Thread.Sleep(100);
+            File.Delete(script);
         }
     }
 }
