@@ -148,7 +148,8 @@ namespace Solvirix.Tests
         }
 
         /// <summary>
-        /// The Q key: a quick round at once, with the target set to the given atom.
+        /// The Q key: a round at once. The target is set to the given atom, both bots hold one proton,
+        /// and no particles drift in, so that only the particles a test feeds can be collected.
         /// </summary>
         public void QuickRound(int protons, int neutrons, int electrons)
         {
@@ -156,6 +157,14 @@ namespace Solvirix.Tests
             Set("protons", protons);
             Set("neutrons", neutrons);
             Set("electrons", electrons);
+            foreach (Bot b in Get<Bot[]>("bots"))
+            {
+                b.Protons = 1;
+                b.Neutrons = 0;
+                b.Electrons = 0;
+            }
+            Set("PARTICLE_LIMIT", 0);
+            Get<List<Particle>>("particles").Clear();
         }
 
         public Bot Bot(int number)
