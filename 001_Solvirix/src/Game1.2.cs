@@ -211,7 +211,9 @@ namespace Solvirix
 
                     // The pause menu during the tutorial is drawn on top of whichever tutorial
                     // step is active.
-                    if (paused != 0)
+                    if (loadToPause)
+                        DrawLoadToPause(delta);
+                    else if (paused != 0)
                         DrawPause();
                     if (menuToLoad)
                         DrawMenuToLoad(delta);

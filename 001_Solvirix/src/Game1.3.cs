@@ -43,11 +43,13 @@ namespace Solvirix
               if ( pUFArmAngle > MathHelper.ToRadians( 120 ) && pUFArmAngle < MathHelper.ToRadians( 240 ) )
               {
                   quit = true;
+                  resume = false;
               }
               else if( ( (pjoints[ JointID.HandRight ].Position.Y) > ( pjoints[ JointID.ShoulderRight ].Position.Y ) ) &&
                         ( ( pUFArmAngle > MathHelper.ToRadians( 300 ) ) || pUFArmAngle < MathHelper.ToRadians( 60 ) ) )
               {
                   resume = true;
+                  quit = false;
               }
               else {
                   quit = false;

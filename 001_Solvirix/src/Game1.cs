@@ -518,7 +518,7 @@ namespace Solvirix
                             UpdatePlayers();
                             Tutorial();
 
-                            if (paused != 0)
+                            if (paused != 0 && loadToPause == false)
                                 Pause();
 
                             // Tutorial stages are gated by counters. Bots move once the accept

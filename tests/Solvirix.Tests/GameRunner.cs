@@ -133,6 +133,7 @@ namespace Solvirix.Tests
             Say(Pose.Point(id, degrees) + Pose.LeftUp(id));
             Until(taken, 5, what);
             Say(Pose.LeftDown(id));
+            Frames(5);
         }
 
         /// <summary>
