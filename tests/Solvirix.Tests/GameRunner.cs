@@ -59,8 +59,17 @@ namespace Solvirix.Tests
         public object Call(string name, params object[] args)
         {
             foreach (MethodInfo m in typeof(Game1).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
-                if (m.Name == name && m.GetParameters().Length == args.Length)
+            {
+                ParameterInfo[] parameters = m.GetParameters();
+                bool fits = m.Name == name && parameters.Length == args.Length;
+                for (int i = 0; fits && i < args.Length; i++)
+                {
+                    Type type = parameters[i].ParameterType;
+                    fits = (type.IsByRef ? type.GetElementType() : type).IsInstanceOfType(args[i]);
+                }
+                if (fits)
                     return m.Invoke(Game, args);
+            }
             throw new MissingMethodException(name);
         }
 
