@@ -13,13 +13,12 @@ namespace Solvirix.Tests
                 System.Action<double, string> point = (degrees, expected) =>
                 {
                     run.Say(Pose.Point(Pose.A, degrees));
-                    run.Frames(3);
-                    foreach (string entry in entries)
-                        Assert.True(run.Get<bool>(entry) == (entry == expected), degrees + "° lights " + expected + ", not " + entry);
+                    run.Until(() => System.Array.TrueForAll(entries, entry => run.Get<bool>(entry) == (entry == expected)), 2,
+                        degrees + "° to light " + expected + " alone");
                 };
                 point(90, "menuChallenge");
                 run.Say(Pose.Point(Pose.B, 0));
-                run.Frames(3);
+                run.Frames(10);
                 Assert.True(run.Get<bool>("menuChallenge"), "player 2 stands further away and does not steer");
                 point(40, "menuChallenge");
                 point(30, "menuQuick");

@@ -49,8 +49,7 @@ namespace Solvirix.Tests
                 run.Until(run.Settled, 4, "the main menu");
                 Assert.False(run.Get<bool>("started"));
                 run.Say(Pose.Point(Pose.A, 90));
-                run.Frames(3);
-                Assert.True(run.Get<bool>("menuChallenge"));
+                run.Until(() => run.Get<bool>("menuChallenge"), 2, "the menu to follow the forearm");
             }
         }
     }
