@@ -1058,7 +1058,6 @@ namespace Solvirix
                         loadToPause = true;
                         loadToPauseIndex = 25;
                         resetGesture = true;
-                        playersDetected = DateTime.MinValue;
                         foreach ( Player other in players.Values )
                             other.Specifics.PauseTimer = gameStart;
                         return;
