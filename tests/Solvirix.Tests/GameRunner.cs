@@ -85,6 +85,16 @@ namespace Solvirix.Tests
         }
 
         /// <summary>
+        /// Runs frames for the given wall-clock seconds.
+        /// </summary>
+        public void For(double seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+                Game.RunOneFrame();
+        }
+
+        /// <summary>
         /// Runs frames until the condition holds; fails the test after the given seconds.
         /// </summary>
         public void Until(Func<bool> condition, double seconds, string what)

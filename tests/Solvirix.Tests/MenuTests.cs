@@ -28,7 +28,7 @@ namespace Solvirix.Tests
                 point(0, "menuQuick");
 
                 run.Say(Pose.LeftUp(Pose.A));
-                run.Frames(60);
+                run.For(1);
                 Assert.False(run.Get<bool>("started"), "a hold of a second does not choose yet");
                 run.Until(() => run.Get<bool>("started"), 3, "quick play");
                 Assert.True(run.Get<bool>("quick"));

@@ -34,7 +34,7 @@ namespace Solvirix.Tests
             {
                 run.QuickRound(5, 5, 5);
                 run.Say(Pose.LeftOut(Pose.A));
-                run.Frames(60);
+                run.For(1);
                 Assert.Equal(0, run.Get<int>("paused"));
                 Assert.NotEqual(run.Get<DateTime>("gameStart"), PauseTimer(run, 1));
 
