@@ -123,9 +123,7 @@ def write_font(spritefont):
     atlas = Image.new('L', (width, 1 << (y + row).bit_length()))
     for c, gx, gy, w, h, left, top, advance in placed:
         ImageDraw.Draw(atlas).text((gx - left, gy - top), c, font=font, fill=255)
-    height = atlas.size[1]
-    alpha = atlas.tobytes()
-    pixels = b''.join(bytes((a, a, a, a)) for a in alpha)
+    pixels = b''.join(bytes((a, a, a, a)) for a in atlas.tobytes())
 
     rect = lambda x, y, w, h: i32(x) + i32(y) + i32(w) + i32(h)
     glyphs = enc7(3) + i32(len(placed)) + b''.join(rect(gx, gy, w, h) for c, gx, gy, w, h, l, t, a in placed)
@@ -133,7 +131,7 @@ def write_font(spritefont):
     charmap = enc7(5) + i32(len(placed)) + b''.join(c.encode('utf-8') for c, *_ in placed)
     kerning = enc7(7) + i32(len(placed)) + b''.join(
         struct.pack('<fff', l, w, a - l - w) for c, gx, gy, w, h, l, t, a in placed)
-    body = (enc7(1) + texture(width, height, pixels, 2) + glyphs + cropping + charmap + i32(ascent + descent)
+    body = (enc7(1) + texture(width, atlas.size[1], pixels, 2) + glyphs + cropping + charmap + i32(ascent + descent)
             + struct.pack('<f', spacing) + kerning + (b'\x01' + default.encode('utf-8') if default else b'\x00'))
     readers = ['Microsoft.Xna.Framework.Content.SpriteFontReader', TEXTURE_READER,
                'Microsoft.Xna.Framework.Content.ListReader`1[[Microsoft.Xna.Framework.Rectangle, MonoGame.Framework]]',
