@@ -367,6 +367,9 @@ namespace Solvirix
                             int temp = player1DepthIndex;
                             player1DepthIndex = player2DepthIndex;
                             player2DepthIndex = temp;
+                            temp = player1Index;
+                            player1Index = player2Index;
+                            player2Index = temp;
                         }
                     }
 
@@ -1003,8 +1006,8 @@ namespace Solvirix
             }
             else if (menuTutorial)
             {
-                minTutorial -= TARGETING_THRESHOLD;
-                maxTutorial += TARGETING_THRESHOLD;
+                minTutorial += TARGETING_THRESHOLD;
+                maxTutorial -= TARGETING_THRESHOLD;
                 menuTutorial = false;
             }
             else if (menuChallenge)

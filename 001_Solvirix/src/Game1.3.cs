@@ -140,14 +140,17 @@ namespace Solvirix
                 
                   // The last LEVEL entry is only an upper bound for ResetChallenge's range, which
                   // reads LEVEL[challengeLevel + 1]. So the game ends once challengeLevel reaches
-                  // LEVEL.Length - 1.
+                  // LEVEL.Length - 1, unless the wins are tied: then the last level is played again.
                   if ( challengeLevel >= ( LEVEL.Length - 1 ) ){
                       if ( player1Wins > player2Wins )
                           gameOver = 1;
                       else if ( player2Wins > player1Wins )
                           gameOver = 2;
-                      else
+                      else{
                           tieGame = 0;
+                          challengeLevel = LEVEL.Length - 2;
+                          ResetChallenge( rand );
+                      }
                   }
                   else
                       ResetChallenge( rand );
@@ -222,23 +225,23 @@ namespace Solvirix
                     // TARGETING_THRESHOLD on both sides. That flag is cleared first, so this
                     // frame's angle decides again, and the highlight does not flicker at a border.
                     if ( charNibble == true ){
-                        pupZoomAngle -= TARGETING_THRESHOLD;
-                        pdownZoomAngle += TARGETING_THRESHOLD;
+                        pdownWarAngle -= TARGETING_THRESHOLD;
+                        pupDwarAngle += TARGETING_THRESHOLD;
                         charNibble = false;
                     }
                     else if ( charZoom == true ){
-                        pupNibbleAngle += TARGETING_THRESHOLD;
-                        pupBotAngle -= TARGETING_THRESHOLD;
+                        pdownBotAngle += TARGETING_THRESHOLD;
+                        pupWarAngle -= TARGETING_THRESHOLD;
                         charZoom = false;
                     }
                     else if ( charDWarFish == true ){
-                        pdownBotAngle -= TARGETING_THRESHOLD;
-                        pupWarAngle += TARGETING_THRESHOLD;
+                        pupZoomAngle -= TARGETING_THRESHOLD;
+                        pdownZoomAngle += TARGETING_THRESHOLD;
                         charDWarFish = false;
                     }
                     else if ( charBot4 == true ){
-                        pdownWarAngle -= TARGETING_THRESHOLD;
-                        pupDwarAngle += TARGETING_THRESHOLD;
+                        pupNibbleAngle += TARGETING_THRESHOLD;
+                        pupBotAngle -= TARGETING_THRESHOLD;
                         charBot4 = false;
                     }
                         
@@ -550,9 +553,9 @@ namespace Solvirix
                 pauseIntroSound.Resume();
                 pauseIntro = true;
             }
-            // pauseIntroSound is paused on every call, including right after the Resume in the
-            // last branch.
-            pauseIntroSound.Pause();
+            // pauseIntroSound is paused in every stage but the last, whose voice-over it is.
+            if ( !pauseIntro )
+                pauseIntroSound.Pause();
         }
         
         private void AcceptIntro()
@@ -611,8 +614,8 @@ namespace Solvirix
                     menuQuick = false;
                 }
                 else if ( menuTutorial == true ){
-                    pdownTutAngle -= TARGETING_THRESHOLD;
-                    pupChalAngle += TARGETING_THRESHOLD;
+                    pdownTutAngle += TARGETING_THRESHOLD;
+                    pupChalAngle -= TARGETING_THRESHOLD;
                     menuTutorial = false;
                 }
                 else if ( menuChallenge == true ){

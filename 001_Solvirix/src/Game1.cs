@@ -406,7 +406,9 @@ namespace Solvirix
                 if (GraphicsDevice == null)
                     return;
 
-                // The depth texture is rebuilt every frame from depthData once the intro is over.
+                // The depth texture is rebuilt every frame from depthData once the intro is over;
+                // the previous frame's texture is released first.
+                depthTexture.Dispose();
                 depthTexture = null;
 
                 depthTexture = new Texture2D(GraphicsDevice, 320, 240, false, SurfaceFormat.Color);

@@ -16,6 +16,7 @@ namespace Solvirix.Tests
                 run.Until(() => !run.Get<bool>("gameIntro"), 20, "the end of the intro");
                 Assert.True(run.Get<bool>("title"));
                 run.Frames(2);
+                Assert.NotNull(run.Get<object>("titleVideoTexture"));
             }
         }
 

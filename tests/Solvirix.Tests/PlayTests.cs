@@ -119,5 +119,31 @@ namespace Solvirix.Tests
                 Assert.Equal(1, run.Get<int>("gameOver"));
             }
         }
+
+        [Fact]
+        public void AChallengeTiedAfterTheLastLevelPlaysItAgainUntilSomeoneLeads()
+        {
+            using (GameRunner run = GameRunner.AtMenu(TwoPlayers))
+            {
+                run.QuickRound(1, 0, 1);
+                run.Set("quick", false);
+                run.Set("challenge", true);
+                run.Set("challengeLevel", 3);
+                run.Set("player1Wins", 2);
+                run.Set("player2Wins", 2);
+                run.Set("roundEnd", DateTime.Now.AddSeconds(-4));
+                run.Call("RoundOver");
+                int[] level = run.Get<int[]>("LEVEL");
+                Assert.Equal(0, run.Get<int>("gameOver"));
+                Assert.Equal(3, run.Get<int>("challengeLevel"));
+                Assert.Equal(level[3] - 1, run.Bot(1).Protons);
+                Assert.InRange(run.Get<int>("protons"), level[3], level[4] - 1);
+
+                run.Set("player2Wins", 3);
+                run.Set("roundEnd", DateTime.Now.AddSeconds(-4));
+                run.Call("RoundOver");
+                Assert.Equal(2, run.Get<int>("gameOver"));
+            }
+        }
     }
 }

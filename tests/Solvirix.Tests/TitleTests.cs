@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Microsoft.Research.Kinect.Nui;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -64,6 +65,10 @@ namespace Solvirix.Tests
                 }
                 Assert.True(cyan > 200, "cyan silhouette on the menu: " + cyan);
                 Assert.True(orange > 200, "orange-red silhouette on the menu: " + orange);
+
+                Texture2D previous = run.Get<Texture2D>("depthTexture");
+                run.Frames(1);
+                Assert.True(previous.IsDisposed, "the previous frame's depth texture is released");
             }
         }
     }
