@@ -25,7 +25,7 @@ namespace Solvirix.Tests
             string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
             string tests = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", ".."));
             int exitCode;
-            Mono(Path.Combine(tests, "..", "002_SolvirixPreloader", "bin", configuration, "net48", "SolvirixPreloader.exe"), out exitCode);
+            Mono(Path.Combine(tests, "..", "SolvirixPreloader", "bin", configuration, "net48", "SolvirixPreloader.exe"), out exitCode);
             Assert.Equal(0, exitCode);
 
             string[] bitmaps = Mono(Path.Combine(tests, "PreloaderCheck", "bin", configuration, "net48", "PreloaderCheck.exe"), out exitCode)
