@@ -307,10 +307,10 @@ namespace Solvirix
 
 
             bool found1 = false;
-            int player1Index = 0;
+            int player1Column = 0;
 
             bool found2 = false;
-            int player2Index = 0;
+            int player2Column = 0;
 
             for (int y = 0; y < height; y++)
             {
@@ -343,16 +343,16 @@ namespace Solvirix
                         if (player1DepthIndex == 0 && player2DepthIndex != GetPlayerIndex(depthData[depthIndex]))
                         {
                             player1DepthIndex = GetPlayerIndex(depthData[depthIndex]);
-                            // player1Index and player2Index hold the x of the first hit. They are
+                            // player1Column and player2Column hold the x of the first hit. They are
                             // 0 both when the player was hit at column 0 and when there was no
                             // hit, so they only decide the swap below.
-                            player1Index = x;
+                            player1Column = x;
                         }
 
                         if (player2DepthIndex == 0 && player1DepthIndex != GetPlayerIndex(depthData[depthIndex]))
                         {
                             player2DepthIndex = GetPlayerIndex(depthData[depthIndex]);
-                            player2Index = x;
+                            player2Column = x;
                         }
                         
                     }
@@ -362,14 +362,14 @@ namespace Solvirix
                     // player 1 is the one further left in scan order.
                     if (title)
                     {
-                        if (player1Index > player2Index && player2Index != 0)
+                        if (player1Column > player2Column && player2Column != 0)
                         {
                             int temp = player1DepthIndex;
                             player1DepthIndex = player2DepthIndex;
                             player2DepthIndex = temp;
-                            temp = player1Index;
-                            player1Index = player2Index;
-                            player2Index = temp;
+                            temp = player1Column;
+                            player1Column = player2Column;
+                            player2Column = temp;
                         }
                     }
 
@@ -628,81 +628,81 @@ namespace Solvirix
 
 
 
-            float banana;
+            float botTailLongSide;
             if (botTailTexture.Width > botTailTexture.Height)
-                banana = botTailTexture.Width * BOT_SCALE;
+                botTailLongSide = botTailTexture.Width * BOT_SCALE;
             else
-                banana = botTailTexture.Height * BOT_SCALE;
+                botTailLongSide = botTailTexture.Height * BOT_SCALE;
 
-            float apple;
+            float botHamLongSide;
             if (botHamTexture.Width > botHamTexture.Height)
-                apple = botHamTexture.Width * BOT_SCALE;
+                botHamLongSide = botHamTexture.Width * BOT_SCALE;
             else
-                apple = botHamTexture.Height * BOT_SCALE;
+                botHamLongSide = botHamTexture.Height * BOT_SCALE;
 
 
-            float grape;
+            float botTapLongSide;
             if (botTapTexture.Width > botTapTexture.Height)
-                grape = botTapTexture.Width * BOT_SCALE;
+                botTapLongSide = botTapTexture.Width * BOT_SCALE;
             else
-                grape = botTapTexture.Height * BOT_SCALE;
+                botTapLongSide = botTapTexture.Height * BOT_SCALE;
 
 
-            float kiwi;
+            float botBiscLongSide;
             if (botBiscTexture.Width > botBiscTexture.Height)
-                kiwi = botBiscTexture.Width * BOT_SCALE;
+                botBiscLongSide = botBiscTexture.Width * BOT_SCALE;
             else
-                kiwi = botBiscTexture.Height * BOT_SCALE;
+                botBiscLongSide = botBiscTexture.Height * BOT_SCALE;
 
 
-            float blackBerry;
+            float particleLongSide;
             if (particleTexture.Width > particleTexture.Height)
-                blackBerry = particleTexture.Width * PARTICLE_SCALE;
+                particleLongSide = particleTexture.Width * PARTICLE_SCALE;
             else
-                blackBerry = particleTexture.Height * PARTICLE_SCALE;
+                particleLongSide = particleTexture.Height * PARTICLE_SCALE;
 
 
-            float blueBerry;
+            float electronLongSide;
             if (particleTexture.Width > particleTexture.Height)
-                blueBerry = particleTexture.Width * ELECTRON_SCALE;
+                electronLongSide = particleTexture.Width * ELECTRON_SCALE;
             else
-                blueBerry = particleTexture.Height * ELECTRON_SCALE;
+                electronLongSide = particleTexture.Height * ELECTRON_SCALE;
 
 
 
 
 
             // Example: a scaled longest side of 100 with an offset of 30 gives bounds of 70.
-            if (BOT_TAIL_OFFSET > banana - BOT_TAIL_OFFSET)
+            if (BOT_TAIL_OFFSET > botTailLongSide - BOT_TAIL_OFFSET)
                 BOT_TAIL_BOUNDS = BOT_TAIL_OFFSET;
             else
-                BOT_TAIL_BOUNDS = banana - BOT_TAIL_OFFSET;
+                BOT_TAIL_BOUNDS = botTailLongSide - BOT_TAIL_OFFSET;
 
-            if (BOT_HAM_OFFSET > apple - BOT_HAM_OFFSET)
+            if (BOT_HAM_OFFSET > botHamLongSide - BOT_HAM_OFFSET)
                 BOT_HAM_BOUNDS = BOT_HAM_OFFSET;
             else
-                BOT_HAM_BOUNDS = apple - BOT_HAM_OFFSET;
+                BOT_HAM_BOUNDS = botHamLongSide - BOT_HAM_OFFSET;
 
-            if (BOT_TAP_OFFSET > grape - BOT_TAP_OFFSET)
+            if (BOT_TAP_OFFSET > botTapLongSide - BOT_TAP_OFFSET)
                 BOT_TAP_BOUNDS = BOT_TAP_OFFSET;
             else
-                BOT_TAP_BOUNDS = grape - BOT_TAP_OFFSET;
+                BOT_TAP_BOUNDS = botTapLongSide - BOT_TAP_OFFSET;
 
-            if (BOT_BISC_OFFSET > kiwi - BOT_BISC_OFFSET)
+            if (BOT_BISC_OFFSET > botBiscLongSide - BOT_BISC_OFFSET)
                 BOT_BISC_BOUNDS = BOT_BISC_OFFSET;
             else
-                BOT_BISC_BOUNDS = kiwi - BOT_BISC_OFFSET;
+                BOT_BISC_BOUNDS = botBiscLongSide - BOT_BISC_OFFSET;
 
 
-            if (PARTICLE_OFFSET > blackBerry - PARTICLE_OFFSET)
+            if (PARTICLE_OFFSET > particleLongSide - PARTICLE_OFFSET)
                 PARTICLE_BOUNDS = PARTICLE_OFFSET;
             else
-                PARTICLE_BOUNDS = blackBerry - PARTICLE_OFFSET;
+                PARTICLE_BOUNDS = particleLongSide - PARTICLE_OFFSET;
 
-            if (ELECTRON_OFFSET > blueBerry - ELECTRON_OFFSET)
+            if (ELECTRON_OFFSET > electronLongSide - ELECTRON_OFFSET)
                 ELECTRON_BOUNDS = ELECTRON_OFFSET;
             else
-                ELECTRON_BOUNDS = blueBerry - ELECTRON_OFFSET;
+                ELECTRON_BOUNDS = electronLongSide - ELECTRON_OFFSET;
         }
         #endregion
 
@@ -761,9 +761,9 @@ namespace Solvirix
                 bots[1].FirstIndex = botHamFirstIndex;
 
                 ResetParticles();
-                Random seed = new Random();
-                ResetQuick(seed);
-                ResetChallenge(seed);
+                Random rand = new Random();
+                ResetQuick(rand);
+                ResetChallenge(rand);
             }
 
             // Freeze Game
@@ -841,11 +841,11 @@ namespace Solvirix
         #region Continue\Exit UI
         private void UpdateYesNo()
         {
-            float noMin = MathHelper.ToRadians(45);
-            float yesMin = MathHelper.ToRadians(360);
-            float yesMax = MathHelper.ToRadians(315);
-            float tutMin = MathHelper.ToRadians(315);
-            float tutMax = MathHelper.ToRadians(225);
+            float yesMax = MathHelper.ToRadians(45);
+            float yesMaxTwo = MathHelper.ToRadians(360);
+            float yesMinTwo = MathHelper.ToRadians(315);
+            float tutMax = MathHelper.ToRadians(315);
+            float tutMin = MathHelper.ToRadians(225);
 
             if (players.Count > 0)
             {
@@ -857,12 +857,12 @@ namespace Solvirix
                     float rightAngle = RightForearmAngle(joints);
                     // The quick and yes zone wraps through 0 degrees, covering above 315 degrees
                     // or below 45 degrees, so it is written as two ranges.
-                    if ((rightAngle < yesMin && rightAngle > yesMax) || rightAngle < noMin)
+                    if ((rightAngle < yesMaxTwo && rightAngle > yesMinTwo) || rightAngle < yesMax)
                     {
                         loadToMenu = true;
                         firstTime = false;
                     }
-                    if (rightAngle > tutMax && rightAngle < tutMin)
+                    if (rightAngle > tutMin && rightAngle < tutMax)
                     {
                         tutorial = true;
                         firstTime = false;
@@ -982,14 +982,14 @@ namespace Solvirix
             float minExit = MathHelper.ToRadians(135);
             float maxExit = MathHelper.ToRadians(225);
             float maxQuick = MathHelper.ToRadians(45);
-            float minQuick = MathHelper.ToRadians(360);
-            float maxQuickTwo = MathHelper.ToRadians(315);
-            float minTutorial = MathHelper.ToRadians(315);
-            float maxTutorial = MathHelper.ToRadians(225);
+            float maxQuickTwo = MathHelper.ToRadians(360);
+            float minQuickTwo = MathHelper.ToRadians(315);
+            float maxTutorial = MathHelper.ToRadians(315);
+            float minTutorial = MathHelper.ToRadians(225);
             float minChallenge = MathHelper.ToRadians(45);
             float maxChallenge = MathHelper.ToRadians(135);
 
-            // Shrink the other buffer for the currently selected button
+            // Widen the wedge of the currently selected button
             if (menuExit)
             {   
                 minExit -= TARGETING_THRESHOLD;
@@ -1001,13 +1001,13 @@ namespace Solvirix
             else if (menuQuick)
             {
                 maxQuick += TARGETING_THRESHOLD;
-                maxQuickTwo -= TARGETING_THRESHOLD;
+                minQuickTwo -= TARGETING_THRESHOLD;
                 menuQuick = false;
             }
             else if (menuTutorial)
             {
-                minTutorial += TARGETING_THRESHOLD;
-                maxTutorial -= TARGETING_THRESHOLD;
+                maxTutorial += TARGETING_THRESHOLD;
+                minTutorial -= TARGETING_THRESHOLD;
                 menuTutorial = false;
             }
             else if (menuChallenge)
@@ -1021,10 +1021,10 @@ namespace Solvirix
             if (rightAngle > minExit && rightAngle < maxExit)
                 menuExit = true;
 
-            if ((rightAngle < minQuick && rightAngle > maxQuickTwo) || rightAngle < maxQuick)
+            if ((rightAngle < maxQuickTwo && rightAngle > minQuickTwo) || rightAngle < maxQuick)
                 menuQuick = true;
 
-            if (rightAngle > maxTutorial && rightAngle < minTutorial)
+            if (rightAngle > minTutorial && rightAngle < maxTutorial)
                 menuTutorial = true;
 
             if (rightAngle > minChallenge && rightAngle < maxChallenge)
@@ -1090,17 +1090,17 @@ namespace Solvirix
 
                         // One Random is shared by both reset paths, so the round draws from a
                         // single seed.
-                        Random seed = new Random();
+                        Random rand = new Random();
 
                         if (menuQuick)
                         {
                             quick = true;
-                            ResetQuick(seed);
+                            ResetQuick(rand);
                         }
                         else
                         {
                             challenge = true;
-                            ResetChallenge(seed);
+                            ResetChallenge(rand);
                         }
                     }
                     if (menuTutorial)
@@ -1143,6 +1143,6 @@ namespace Solvirix
         #endregion 
 
 
-        #endregion Title UI
+        #endregion
     }
 }

@@ -108,7 +108,7 @@ namespace Solvirix
 
             if (charCurrent == "dwarfish")
             {
-                spriteBatch.Draw(characterDWarFishTexture, new Vector2(362 * screenScale, 728 * screenScale + height), null, characterColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(characterDwarfishTexture, new Vector2(362 * screenScale, 728 * screenScale + height), null, characterColor, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
                 spriteBatch.Draw(characterBiscuitTextTexture, new Vector2(444 * screenScale, 421 * screenScale + height), null, Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
 
                 DrawAnimation(ref botBiscTimer, time, frameTime, totalFrames, ref botBiscIndex, botBiscSheet, "p4_00000");

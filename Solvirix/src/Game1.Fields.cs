@@ -120,13 +120,13 @@ namespace Solvirix
         bool started, tutorial, quick, challenge, mission, characterSelected, freeze, pKey;
         bool quit, resume, resetGesture, firstTime = true, player1Ready, player2Ready;
         bool menuQuick, menuChallenge, menuExit, menuTutorial;
-        bool charZoom, charNibble, charDWarFish, charBot4;
+        bool charZoom, charNibble, charDwarfish, charBot4;
         bool protonIntro, uiIntro, pauseIntro, proceedIntro = true;
         int acceptIntro, movementIntro, collectIntro;
         int paused, roundOver, gameOver;
         int selectingCharacter = 3;
         string menuCurrent = "", charCurrent = "";
-        DateTime gameStart, gamePause, roundEnd, playersDetected, publisherDuration, developerDuration;
+        DateTime gameStart, gamePause, roundEnd, playersDetected, publisherStart, developerStart;
 
         bool menuToLoad, loadToMenu, loadToCharSel, loadToPause, loadToMission, missionToLoad, pauseToLoad, pauseToMenu;
         int menuToLoadIndex, loadToMenuIndex = 25, loadToCharSelIndex, loadToPauseIndex, loadToMissionIndex;
@@ -159,7 +159,7 @@ namespace Solvirix
         Texture2D endOutlineTexture, endRestartTexture, endRestartTextTexture, endPlayerOneTexture, endPlayerOneGlowTexture,
             endPlayerTwoTexture, endPlayerTwoGlowTexture, endMenuTexture, endMenuTextTexture, endGameOverTexture;
         Texture2D characterOutlineTexture, characterZoomTexture, characterZoomTextTexture, characterNibbleTexture,
-            characterNibbleTextTexture, characterDWarFishTexture, characterBiscuitTextTexture, characterBot4Texture, characterTapTextTexture;
+            characterNibbleTextTexture, characterDwarfishTexture, characterBiscuitTextTexture, characterBot4Texture, characterTapTextTexture;
         Texture2D menuTutorialTexture, menuQuickPlayTexture, menuChallengeTexture, menuExitTexture, menuTutorialTextTexture,
             menuQuickPlayTextTexture, menuChallengeTextTexture, menuExitTextTexture;
         Texture2D menuPlayer1ActiveTexture, menuPlayer1PassiveTexture, menuPlayer2ActiveTexture, menuPlayer2PassiveTexture;

@@ -34,19 +34,19 @@ namespace Solvirix
                   else resetGesture = false;
               }
             
-              float pUFArmAngle = RightForearmAngle( pjoints );
+              float rightAngle = RightForearmAngle( pjoints );
             
               // Forearm pointing down, in the 120°–240° wedge, means quit. Forearm up, past 300°
               // or under 60° with the right hand above the shoulder, means resume. Anything in
               // between clears both, so a choice must still be held when the left-hand confirm
               // timer runs out.
-              if ( pUFArmAngle > MathHelper.ToRadians( 120 ) && pUFArmAngle < MathHelper.ToRadians( 240 ) )
+              if ( rightAngle > MathHelper.ToRadians( 120 ) && rightAngle < MathHelper.ToRadians( 240 ) )
               {
                   quit = true;
                   resume = false;
               }
               else if( ( (pjoints[ JointID.HandRight ].Position.Y) > ( pjoints[ JointID.ShoulderRight ].Position.Y ) ) &&
-                        ( ( pUFArmAngle > MathHelper.ToRadians( 300 ) ) || pUFArmAngle < MathHelper.ToRadians( 60 ) ) )
+                        ( ( rightAngle > MathHelper.ToRadians( 300 ) ) || rightAngle < MathHelper.ToRadians( 60 ) ) )
               {
                   resume = true;
                   quit = false;
@@ -193,7 +193,7 @@ namespace Solvirix
                         pre = "zoom";
                     else if ( charNibble == true )
                         pre = "nibble";
-                    else if ( charDWarFish == true )
+                    else if ( charDwarfish == true )
                         pre = "dwarfish";
                     else if ( charBot4 == true )
                         pre = "bot4";
@@ -205,67 +205,67 @@ namespace Solvirix
                         }
                     }
                     
-                    float pUFArmAngle = RightForearmAngle( pjoints );
+                    float rightAngle = RightForearmAngle( pjoints );
                     
                     // The four characters share the forearm circle like the main-menu options.
                     // Dwarfish is the downward wedge from 135° to 225°. Bot4 is the upward wedge
                     // that wraps through 0, above 315° or below 45°. Zoom lies between 225° and
                     // 315°, and Nibble between 45° and 135°.
-                    float pupZoomAngle = MathHelper.ToRadians( 135 );
-                    float pdownZoomAngle = MathHelper.ToRadians( 225 );
-                    float pupNibbleAngle = MathHelper.ToRadians( 45 );
-                    float pdownNibbleAngle = MathHelper.ToRadians( 360 );
-                    float pupBotAngle = MathHelper.ToRadians( 315 );
-                    float pdownBotAngle = MathHelper.ToRadians( 315 );
-                    float pupWarAngle = MathHelper.ToRadians( 225 );
-                    float pdownWarAngle = MathHelper.ToRadians( 45 );
-                    float pupDwarAngle = MathHelper.ToRadians( 135 );
+                    float minDwarfish = MathHelper.ToRadians( 135 );
+                    float maxDwarfish = MathHelper.ToRadians( 225 );
+                    float maxBot4 = MathHelper.ToRadians( 45 );
+                    float maxBot4Two = MathHelper.ToRadians( 360 );
+                    float minBot4Two = MathHelper.ToRadians( 315 );
+                    float maxZoom = MathHelper.ToRadians( 315 );
+                    float minZoom = MathHelper.ToRadians( 225 );
+                    float minNibble = MathHelper.ToRadians( 45 );
+                    float maxNibble = MathHelper.ToRadians( 135 );
                     
                     // Hysteresis: the wedge of the character now highlighted is widened by
                     // TARGETING_THRESHOLD on both sides. That flag is cleared first, so this
                     // frame's angle decides again, and the highlight does not flicker at a border.
                     if ( charNibble == true ){
-                        pdownWarAngle -= TARGETING_THRESHOLD;
-                        pupDwarAngle += TARGETING_THRESHOLD;
+                        minNibble -= TARGETING_THRESHOLD;
+                        maxNibble += TARGETING_THRESHOLD;
                         charNibble = false;
                     }
                     else if ( charZoom == true ){
-                        pdownBotAngle += TARGETING_THRESHOLD;
-                        pupWarAngle -= TARGETING_THRESHOLD;
+                        maxZoom += TARGETING_THRESHOLD;
+                        minZoom -= TARGETING_THRESHOLD;
                         charZoom = false;
                     }
-                    else if ( charDWarFish == true ){
-                        pupZoomAngle -= TARGETING_THRESHOLD;
-                        pdownZoomAngle += TARGETING_THRESHOLD;
-                        charDWarFish = false;
+                    else if ( charDwarfish == true ){
+                        minDwarfish -= TARGETING_THRESHOLD;
+                        maxDwarfish += TARGETING_THRESHOLD;
+                        charDwarfish = false;
                     }
                     else if ( charBot4 == true ){
-                        pupNibbleAngle += TARGETING_THRESHOLD;
-                        pupBotAngle -= TARGETING_THRESHOLD;
+                        maxBot4 += TARGETING_THRESHOLD;
+                        minBot4Two -= TARGETING_THRESHOLD;
                         charBot4 = false;
                     }
                         
-                    if ( pUFArmAngle > pupZoomAngle && pUFArmAngle < pdownZoomAngle ) 
-                        charDWarFish = true;
-                    if ( ( pUFArmAngle < pdownNibbleAngle && pUFArmAngle > pupBotAngle ) || pUFArmAngle < pupNibbleAngle )
+                    if ( rightAngle > minDwarfish && rightAngle < maxDwarfish ) 
+                        charDwarfish = true;
+                    if ( ( rightAngle < maxBot4Two && rightAngle > minBot4Two ) || rightAngle < maxBot4 )
                         charBot4 = true;
-                    if ( pUFArmAngle > pupWarAngle && pUFArmAngle < pdownBotAngle )
+                    if ( rightAngle > minZoom && rightAngle < maxZoom )
                         charZoom = true;
-                    if ( pUFArmAngle > pdownWarAngle && pUFArmAngle < pupDwarAngle )
+                    if ( rightAngle > minNibble && rightAngle < maxNibble )
                         charNibble = true;
                     
                     // Neighbouring wedges can overlap after the widening, so two flags may be set
                     // at once. When the current highlight is still in its own wedge, it keeps
                     // priority and the flags of the two wedges next to it are dropped.
                     if ( charCurrent == "nibble" && charNibble == true ){
-                        charDWarFish = false;
+                        charDwarfish = false;
                         charBot4 = false;
                     }
                     else if ( charCurrent == "zoom" && charZoom == true ){
-                        charDWarFish = false;
+                        charDwarfish = false;
                         charBot4 = false;
                     }
-                    else if ( charCurrent == "dwarfish" && charDWarFish == true ){
+                    else if ( charCurrent == "dwarfish" && charDwarfish == true ){
                         charZoom = false;
                         charNibble = false;
                     }
@@ -323,7 +323,7 @@ namespace Solvirix
                                         b.FirstIndex = botTapFirstIndex;
                                     }
                                 }
-                            else if ( charDWarFish == true )
+                            else if ( charDwarfish == true )
                                 foreach ( Bot player in bots ){
                                     Bot b = player;
                                     if ( b.PlayerNumber == p.PlayerNumber ){
@@ -339,7 +339,7 @@ namespace Solvirix
                             
                             // Players choose in turn. selectingCharacter moves from 1 to 2, and
                             // past 2 the selection is complete.
-                            if ( ( charZoom || charNibble || charDWarFish || charBot4 ) ){
+                            if ( ( charZoom || charNibble || charDwarfish || charBot4 ) ){
                                 selectingCharacter++;
                                 resetGesture = true;
                                 menuToLoad = true;
@@ -426,21 +426,21 @@ namespace Solvirix
                   else resetGesture = false;
               }
             
-            float pUFArmAngle = RightForearmAngle( pjoints );
+            float rightAngle = RightForearmAngle( pjoints );
             
-            if ( pUFArmAngle > MathHelper.ToRadians( 120 ) && pUFArmAngle < MathHelper.ToRadians( 240 ) )
+            if ( rightAngle > MathHelper.ToRadians( 120 ) && rightAngle < MathHelper.ToRadians( 240 ) )
             {
                 quit = true;
                 resume = false;
                 Trace.WriteLine("Arm is Down");
             }
             else if( ( (pjoints[ JointID.HandRight ].Position.Y) > ( pjoints[ JointID.ShoulderRight ].Position.Y ) ) &&
-                      ( ( pUFArmAngle > MathHelper.ToRadians( 300 ) ) || pUFArmAngle < MathHelper.ToRadians( 60 ) ) )
+                      ( ( rightAngle > MathHelper.ToRadians( 300 ) ) || rightAngle < MathHelper.ToRadians( 60 ) ) )
             {
                 resume = true;
                 quit = false;
                 Trace.WriteLine("Arm is Up");
-                Trace.WriteLine(pUFArmAngle);
+                Trace.WriteLine(rightAngle);
             }
             else {
                 quit = false;
@@ -588,49 +588,49 @@ namespace Solvirix
                     }
                 }
 
-                float pUFArmAngle = RightForearmAngle( pjoints );
+                float rightAngle = RightForearmAngle( pjoints );
                 
-                float pupExitAngle = MathHelper.ToRadians( 135 );
-                float pdownExitAngle = MathHelper.ToRadians( 225 );
-                float pupQuickAngle = MathHelper.ToRadians( 45 );
-                float pdownQuickAngle = MathHelper.ToRadians( 360 );
-                float pupTutAngle = MathHelper.ToRadians( 315 );
-                float pdownTutAngle = MathHelper.ToRadians( 315 );
-                float pupChalAngle = MathHelper.ToRadians( 225 );
-                float pdownChalAngle = MathHelper.ToRadians( 45 );
-                float pupTargetAngle = MathHelper.ToRadians( 135 );
+                float minExit = MathHelper.ToRadians( 135 );
+                float maxExit = MathHelper.ToRadians( 225 );
+                float maxQuick = MathHelper.ToRadians( 45 );
+                float maxQuickTwo = MathHelper.ToRadians( 360 );
+                float minQuickTwo = MathHelper.ToRadians( 315 );
+                float maxTutorial = MathHelper.ToRadians( 315 );
+                float minTutorial = MathHelper.ToRadians( 225 );
+                float minChallenge = MathHelper.ToRadians( 45 );
+                float maxChallenge = MathHelper.ToRadians( 135 );
                 
                 // These are the same wedges and hysteresis as character selection, used here for
                 // the main-menu options. Nothing is chosen; confirming only moves acceptIntro on
                 // to the next player.
                 if ( menuExit == true ){
-                    pupExitAngle -= TARGETING_THRESHOLD;
-                    pdownExitAngle += TARGETING_THRESHOLD;
+                    minExit -= TARGETING_THRESHOLD;
+                    maxExit += TARGETING_THRESHOLD;
                     menuExit = false;
                 }
                 else if ( menuQuick == true ){
-                    pupQuickAngle += TARGETING_THRESHOLD;
-                    pupTutAngle -= TARGETING_THRESHOLD;
+                    maxQuick += TARGETING_THRESHOLD;
+                    minQuickTwo -= TARGETING_THRESHOLD;
                     menuQuick = false;
                 }
                 else if ( menuTutorial == true ){
-                    pdownTutAngle += TARGETING_THRESHOLD;
-                    pupChalAngle -= TARGETING_THRESHOLD;
+                    maxTutorial += TARGETING_THRESHOLD;
+                    minTutorial -= TARGETING_THRESHOLD;
                     menuTutorial = false;
                 }
                 else if ( menuChallenge == true ){
-                    pdownChalAngle -= TARGETING_THRESHOLD;
-                    pupTargetAngle += TARGETING_THRESHOLD;
+                    minChallenge -= TARGETING_THRESHOLD;
+                    maxChallenge += TARGETING_THRESHOLD;
                     menuChallenge = false;
                 }
                 
-                if ( pUFArmAngle > pupExitAngle && pUFArmAngle < pdownExitAngle ) 
+                if ( rightAngle > minExit && rightAngle < maxExit ) 
                     menuExit = true;
-                if ( ( pUFArmAngle < pdownQuickAngle && pUFArmAngle > pupTutAngle ) || pUFArmAngle < pupQuickAngle )
+                if ( ( rightAngle < maxQuickTwo && rightAngle > minQuickTwo ) || rightAngle < maxQuick )
                     menuQuick = true;
-                if ( pUFArmAngle > pupChalAngle && pUFArmAngle < pdownTutAngle )
+                if ( rightAngle > minTutorial && rightAngle < maxTutorial )
                     menuTutorial = true;
-                if ( pUFArmAngle > pdownChalAngle && pUFArmAngle < pupTargetAngle )
+                if ( rightAngle > minChallenge && rightAngle < maxChallenge )
                     menuChallenge = true;
                 
                 if ( menuCurrent == "exit" && menuExit == true ){
@@ -937,15 +937,15 @@ namespace Solvirix
             // Each bot starts one proton below the level's range and holds a neutral atom with
             // that element's fewest neutrons. The target is drawn from [LEVEL[l], LEVEL[l+1]).
             int minNeutron;
-            foreach ( Bot p in bots ){
-                    p.Protons = LEVEL[challengeLevel] - 1;
-                    minNeutron = existingNeutrons[p.Protons][0]; 
-                    foreach ( int neutron in existingNeutrons[p.Protons] ){
+            foreach ( Bot b in bots ){
+                    b.Protons = LEVEL[challengeLevel] - 1;
+                    minNeutron = existingNeutrons[b.Protons][0]; 
+                    foreach ( int neutron in existingNeutrons[b.Protons] ){
                         if ( neutron < minNeutron )
                             minNeutron = neutron;
                     }
-                    p.Neutrons = minNeutron;
-                    p.Electrons = p.Protons;
+                    b.Neutrons = minNeutron;
+                    b.Electrons = b.Protons;
             }
               protons = rand.Next( LEVEL[challengeLevel], LEVEL[challengeLevel + 1] );
               neutrons = existingNeutrons[protons][ rand.Next( existingNeutrons[protons].Count ) ];

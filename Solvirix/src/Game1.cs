@@ -120,7 +120,7 @@ namespace Solvirix
             characterZoomTextTexture = Content.Load<Texture2D>("MenuImages/characterScreenZoom");
             characterNibbleTexture = Content.Load<Texture2D>("MenuImages/characterScreen-02");
             characterNibbleTextTexture = Content.Load<Texture2D>("MenuImages/characterScreenNibble");
-            characterDWarFishTexture = Content.Load<Texture2D>("MenuImages/characterScreen-03");
+            characterDwarfishTexture = Content.Load<Texture2D>("MenuImages/characterScreen-03");
             characterBiscuitTextTexture = Content.Load<Texture2D>("MenuImages/characterScreenBiscuit");
             characterBot4Texture = Content.Load<Texture2D>("MenuImages/characterScreen-01");
             characterTapTextTexture = Content.Load<Texture2D>("MenuImages/characterScreenTap");
@@ -339,12 +339,12 @@ namespace Solvirix
             // frame the publisher ends.
             if (publisher == true)
             {
-                if (publisherDuration == DateTime.MinValue) //Uninitialized
+                if (publisherStart == DateTime.MinValue) //Uninitialized
                 {
-                    publisherDuration = DateTime.Now;
+                    publisherStart = DateTime.Now;
                 }
 
-                if (DateTime.Now.Subtract(publisherDuration).TotalSeconds > 4)
+                if (DateTime.Now.Subtract(publisherStart).TotalSeconds > 4)
                 {
                     publisher = false;
                     developer = true;
@@ -353,15 +353,15 @@ namespace Solvirix
 
             if (developer == true)
             {
-                if (developerDuration == DateTime.MinValue) //Uninitialized
+                if (developerStart == DateTime.MinValue) //Uninitialized
                 {
                     // The video and its timer start together, so the 6 second window measures from
                     // the start of playback.
                     videoPlayer.Play(developerVideo);
-                    developerDuration = DateTime.Now;
+                    developerStart = DateTime.Now;
                 }
 
-                if (DateTime.Now.Subtract(developerDuration).TotalSeconds > 6)
+                if (DateTime.Now.Subtract(developerStart).TotalSeconds > 6)
                 {
                     developer = false;
                     intro = true;
