@@ -417,16 +417,13 @@ namespace Solvirix
         private int GetDistanceWithPlayerIndex(byte firstFrame, byte secondFrame)
         {
             // removes the last 3 bits by shifting to the right.
-            int distance = (int)(firstFrame >> 3 | secondFrame << 5);
-
-            return distance;
-            
+            return firstFrame >> 3 | secondFrame << 5;
         }
 
         private static int GetPlayerIndex(byte firstFrame)
         {
             // returns the last 3 bits by masking with 7.  This strips out the distance data.
-            return (int)firstFrame & 7;
+            return firstFrame & 7;
         }
 
         public static byte CalculateIntensityFromDepth(int distance, float MinDepthDistance, float MaxDepthDistanceOffset)
@@ -518,9 +515,8 @@ namespace Solvirix
 
             players = new Dictionary<int, Player>();
 
-            foreach (float f in initialPlayers.Keys)
+            foreach (float x in initialPlayers.Keys)
             {
-                float x = (float)f;
                 initialXs.Add(x);
             }
             float x1 = initialXs[0];
@@ -574,7 +570,7 @@ namespace Solvirix
 
             // Numbers already at least as long as spaces are returned unpadded. For example, 7
             // with 3 spaces gives "007", and 1234 with 3 spaces gives "1234".
-            for (int i = ret.Count<char>(); i < spaces; ++i)
+            for (int i = ret.Length; i < spaces; ++i)
             {
                 ret = "0" + ret;                                        //pad with leading zeroes
             }

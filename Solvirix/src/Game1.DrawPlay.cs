@@ -174,17 +174,17 @@ namespace Solvirix
                 topLeft.Y + PERIODIC_BORDER), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0.0f);
             // atomSymbols and atomNames are indexed by protons, so protons must stay within their
             // bounds. 91.5 is the horizontal centre used for the symbol and the name.
-            spriteBatch.DrawString(symbols, atomSymbols[protons].ToString(), new Vector2(topLeft.X + (91.5f - symbols.MeasureString(atomSymbols[protons].ToString()).X / 2) * screenScale,
+            spriteBatch.DrawString(symbols, atomSymbols[protons], new Vector2(topLeft.X + (91.5f - symbols.MeasureString(atomSymbols[protons]).X / 2) * screenScale,
                 topLeft.Y + 60.5f * screenScale), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0.0f);
             SpriteFont tempFont = font;
             // The name falls back to smallFont when it is wider than five sixths of the scaled
             // large box. For example, with a width of 200 and LARGE_BOX_SCALE 1, the limit is
             // about 166.7.
-            if (font.MeasureString(atomNames[protons].ToString()).X * screenScale > boxLargeTexture.Width * LARGE_BOX_SCALE - boxLargeTexture.Width * LARGE_BOX_SCALE / 6)
+            if (font.MeasureString(atomNames[protons]).X * screenScale > boxLargeTexture.Width * LARGE_BOX_SCALE - boxLargeTexture.Width * LARGE_BOX_SCALE / 6)
             {
                 tempFont = smallFont;
             }
-            spriteBatch.DrawString(tempFont, atomNames[protons].ToString(), new Vector2(topLeft.X + (91.5f - tempFont.MeasureString(atomNames[protons].ToString()).X / 2) * screenScale,
+            spriteBatch.DrawString(tempFont, atomNames[protons], new Vector2(topLeft.X + (91.5f - tempFont.MeasureString(atomNames[protons]).X / 2) * screenScale,
                 topLeft.Y + 140 * screenScale), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0.0f);
             // The charge is shown as "+3" when positive, " 0" when zero (a space pads it), and
             // "-2" when negative, where the minus sign comes from ToString.
@@ -265,14 +265,14 @@ namespace Solvirix
                 screenScale, SpriteEffects.None, 0.0f);
             spriteBatch.DrawString(font, (b.Protons + b.Neutrons).ToString(), new Vector2(boxTopLeft.X + (180 - font.MeasureString((b.Protons + b.Neutrons).ToString()).X) * screenScale - PERIODIC_BORDER,
                 boxTopLeft.Y + PERIODIC_BORDER), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0.0f);
-            spriteBatch.DrawString(symbols, atomSymbols[b.Protons].ToString(), new Vector2(boxTopLeft.X + (91.5f - symbols.MeasureString(atomSymbols[b.Protons].ToString()).X / 2) * screenScale,
+            spriteBatch.DrawString(symbols, atomSymbols[b.Protons], new Vector2(boxTopLeft.X + (91.5f - symbols.MeasureString(atomSymbols[b.Protons]).X / 2) * screenScale,
                 boxTopLeft.Y + 60.5f * screenScale), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0.0f);
             tempFont = font;
-            if (font.MeasureString(atomNames[b.Protons].ToString()).X * screenScale > boxLargeTexture.Width*LARGE_BOX_SCALE - boxLargeTexture.Width*LARGE_BOX_SCALE/6)
+            if (font.MeasureString(atomNames[b.Protons]).X * screenScale > boxLargeTexture.Width*LARGE_BOX_SCALE - boxLargeTexture.Width*LARGE_BOX_SCALE/6)
             {
                 tempFont = smallFont;
             }
-            spriteBatch.DrawString(tempFont, atomNames[b.Protons].ToString(), new Vector2(boxTopLeft.X + (91.5f - tempFont.MeasureString(atomNames[b.Protons].ToString()).X / 2) * screenScale,
+            spriteBatch.DrawString(tempFont, atomNames[b.Protons], new Vector2(boxTopLeft.X + (91.5f - tempFont.MeasureString(atomNames[b.Protons]).X / 2) * screenScale,
                 boxTopLeft.Y + 140 * screenScale), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0.0f);
             string charge = "";
             if (b.Protons - b.Electrons > 0)
@@ -291,26 +291,22 @@ namespace Solvirix
             bool stableElectron = false;
             bool stableAtom = false;
 
-            int temp;
             // An atom counts as stable only when its neutron count appears in existingNeutrons and
             // its electron count appears in existingElectrons for the current proton count. An
             // empty list always gives unstable.
             foreach(int i in existingNeutrons[b.Protons])
             {
-                temp = i;
-                if (temp == b.Neutrons)
+                if (i == b.Neutrons)
                     stableNeutron = true;
             }
             foreach (int i in existingElectrons[b.Protons])
             {
-                temp = i;
-                if (temp == b.Electrons)
+                if (i == b.Electrons)
                     stableElectron = true;
             }
             if (stableNeutron && stableElectron)
                 stableAtom = true;
 
-            tempColor = Color.White;
             if (!stableAtom)
                 tempColor = Color.SlateGray;
             // "Stable" is always drawn. It is grey when the atom is unstable and white when

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using System.IO.Ports;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
@@ -145,7 +144,7 @@ namespace Solvirix
             }
             else
             {
-                fade = (float)(fadeTime / FADE_LENGTH);
+                fade = fadeTime / FADE_LENGTH;
             }
             spriteBatch.Draw(blackOverlayTexture, new Vector2(0, 0), null, DrawFadeColor(Color.White, fade), 0, new Vector2(0, 0), 1, SpriteEffects.None, 0);
 
@@ -291,11 +290,11 @@ namespace Solvirix
             spriteBatch.DrawString(largerFont, (protons + neutrons).ToString(), new Vector2((1687 - largerFont.MeasureString((protons + neutrons).ToString()).X) * screenScale, 117 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
 
             //symbol
-            spriteBatch.DrawString(largestFont, atomSymbols[protons].ToString(), new Vector2(1563.25f * screenScale - (largestFont.MeasureString(atomSymbols[protons].ToString()).X / 2) * screenScale, 190 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(largestFont, atomSymbols[protons], new Vector2(1563.25f * screenScale - (largestFont.MeasureString(atomSymbols[protons]).X / 2) * screenScale, 190 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
 
             //name
             SpriteFont tempFont = largerFont;
-            spriteBatch.DrawString(tempFont, atomNames[protons].ToString(), new Vector2(1563.25f * screenScale - (tempFont.MeasureString(atomNames[protons].ToString()).X / 2) * screenScale, 330 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(tempFont, atomNames[protons], new Vector2(1563.25f * screenScale - (tempFont.MeasureString(atomNames[protons]).X / 2) * screenScale, 330 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
 
             //charge
             string charge = "";
@@ -339,11 +338,11 @@ namespace Solvirix
 
             //melting point
             spriteBatch.DrawString(largeFont, "Melting Temp:", new Vector2(268 * screenScale, 792 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
-            spriteBatch.DrawString(largeFont, atomFacts[protons].Melting.ToString(), new Vector2((736 - largeFont.MeasureString(atomFacts[protons].Melting.ToString()).X) * screenScale, 835 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(largeFont, atomFacts[protons].Melting, new Vector2((736 - largeFont.MeasureString(atomFacts[protons].Melting).X) * screenScale, 835 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
 
             //boiling point
             spriteBatch.DrawString(largeFont, "Boiling Temp:", new Vector2(268 * screenScale, 883 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
-            spriteBatch.DrawString(largeFont, atomFacts[protons].Boiling.ToString(), new Vector2((736 - largeFont.MeasureString(atomFacts[protons].Boiling.ToString()).X) * screenScale, 927 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(largeFont, atomFacts[protons].Boiling, new Vector2((736 - largeFont.MeasureString(atomFacts[protons].Boiling).X) * screenScale, 927 * screenScale + height), Color.White, 0, Vector2.Zero, screenScale, SpriteEffects.None, 0);
 
             //facts
             if (atomFacts[protons].Fact1 != "NA")

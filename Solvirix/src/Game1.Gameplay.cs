@@ -285,8 +285,7 @@ namespace Solvirix
                             // The if/else order fixes which flag wins when more than one is still
                             // set: Zoom first, then Nibble, Bot4, Dwarfish.
                             if ( charZoom == true )
-                                foreach ( Bot player in bots ){
-                                    Bot b = player;
+                                foreach ( Bot b in bots ){
                                     if ( b.PlayerNumber == p.PlayerNumber ){
                                         b.SpriteSheet = botTailSheet;
                                         b.SSIndex = botTailIndex;
@@ -298,8 +297,7 @@ namespace Solvirix
                                     }
                                 }
                             else if ( charNibble == true )
-                                foreach ( Bot player in bots ){
-                                    Bot b = player;
+                                foreach ( Bot b in bots ){
                                     if ( b.PlayerNumber == p.PlayerNumber ){
                                         b.SpriteSheet = botHamSheet;
                                         b.SSIndex = botHamIndex;
@@ -311,8 +309,7 @@ namespace Solvirix
                                     }
                                 }
                             else if ( charBot4 == true )
-                                foreach ( Bot player in bots ){
-                                    Bot b = player;
+                                foreach ( Bot b in bots ){
                                     if ( b.PlayerNumber == p.PlayerNumber ){
                                         b.SpriteSheet = botTapSheet;
                                         b.SSIndex = botTapIndex;
@@ -324,8 +321,7 @@ namespace Solvirix
                                     }
                                 }
                             else if ( charDwarfish == true )
-                                foreach ( Bot player in bots ){
-                                    Bot b = player;
+                                foreach ( Bot b in bots ){
                                     if ( b.PlayerNumber == p.PlayerNumber ){
                                         b.SpriteSheet = botBiscSheet;
                                         b.SSIndex = botBiscIndex;
@@ -479,7 +475,7 @@ namespace Solvirix
                         ResetBotsPosition();
                         ResetParticles();
                         
-                        Random rand = new System.Random();
+                        Random rand = new Random();
                         if ( quick == true )
                             ResetQuick( rand );
                         else
@@ -958,7 +954,7 @@ namespace Solvirix
           // the sprite as well.
           bots = new Bot[]{ new Bot( collectIntro ) };
           bots[0].position = new Vector2( screenWidth/5, screenHeight/2 );
-          bots[0].Angle = MathHelper.ToRadians(90);
+          bots[0].Angle = MathHelper.ToRadians(NINTY_DEGREES);
           bots[0].Protons = 0;
           bots[0].ReduceSpeedTimer = gameStart;
           if ( collectIntro == 1 ){
